@@ -115,7 +115,7 @@ public class GameManager : MonoBehaviour {
 	public void mainMenu()
 	{
 		Time.timeScale = 1;
-        Application.LoadLevel("sc_menu");
+        Application.LoadLevel("sc_mainMenu");
 	}
 
     public void startLevel(int levelNo,int carId)
