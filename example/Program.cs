@@ -13,6 +13,9 @@ public static class Host
 	/// <summary>The current scene's panels, loading screens, cars and texts, as the player sees them.</summary>
 	static readonly List<GameObject> screen = new List<GameObject>();
 
+	/// <summary>Seconds a frame, 50 frames a second.</summary>
+	const double frame = 0.02;
+
 	public static void Main()
 	{
 		Start();
@@ -36,7 +39,7 @@ public static class Host
 		switch (words[0])
 		{
 			case "wait":
-				for (int frames = (int)Math.Round(Number(1) * 50); frames > 0 && !Engine.quit; frames--) Engine.Frame(0.02);
+				for (int frames = (int)Math.Round(Number(1) / frame); frames > 0 && !Engine.quit; frames--) Engine.Frame(frame);
 				break;
 			case "axis":
 				Input.axes[words[1]] = Number(2);
@@ -72,7 +75,7 @@ public static class Host
 
 	static void Settle()
 	{
-		while (Engine.pending != null && !Engine.quit) Engine.Frame(0.02);
+		while (Engine.pending != null && !Engine.quit) Engine.Frame(frame);
 	}
 
 	static GameObject Find(string name)

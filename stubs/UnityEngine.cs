@@ -144,7 +144,7 @@ namespace UnityEngine
 	/// <summary>Kept in a file beside the program, read at each start and written by Save.</summary>
 	public static class PlayerPrefs
 	{
-		internal static readonly string file = Path.Combine(AppContext.BaseDirectory, "playerprefs.txt");
+		static readonly string file = Path.Combine(AppContext.BaseDirectory, "playerprefs.txt");
 		static Dictionary<string, int> values;
 
 		internal static void Load() => values = File.Exists(file)
@@ -168,7 +168,8 @@ namespace UnityEngine
 		internal static List<(string name, Action build)> scenes;
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<Routine> routines = new List<Routine>();
-		internal static int loaded, frameCount;
+		internal static int loaded;
+		static int frameCount;
 		internal static int? pending;
 		internal static double clock, levelStart;
 		internal static bool quit;

@@ -7,11 +7,12 @@ using Xunit;
 /// </summary>
 public class GameTests
 {
+	static readonly string prefs = Path.Combine(AppContext.BaseDirectory, "playerprefs.txt");
 	readonly StringWriter output = new();
 
 	public GameTests()
 	{
-		File.Delete(Path.Combine(AppContext.BaseDirectory, "playerprefs.txt"));
+		File.Delete(prefs);
 		Console.SetOut(output);
 		Host.Start();
 	}
@@ -23,7 +24,9 @@ public class GameTests
 		return output.ToString()[from..];
 	}
 
-	string Screen(params string[] lines) => Play(lines).Split('\n').Last(l => l.StartsWith("screen:"));
+	string Screen(params string[] lines) => LastScreen(Play(lines));
+
+	static string LastScreen(string output) => output.Split('\n').Last(l => l.StartsWith("screen:"));
 
 	static int Count(string text, string what) => Regex.Matches(text, Regex.Escape(what)).Count;
 
@@ -55,14 +58,14 @@ public class GameTests
 	public void SettingsStoreTheControlsAndGoBackToTheMainMenu()
 	{
 		Play("settings", "SetControls 2");
-		Assert.Contains("controls=2", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "playerprefs.txt")));
+		Assert.Contains("controls=2", File.ReadAllText(prefs));
 		Assert.Contains("scene 1 sc_mainMenu", Play("mainMenu"));
 	}
 
 	[Fact]
 	public void LevelsRunOneToTenAndWrapBothWays()
 	{
-		File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "playerprefs.txt"), "maxUnlockLevel=10");
+		File.WriteAllText(prefs, "maxUnlockLevel=10");
 		Host.Start();
 		Play("levelSelectionScene");
 		Assert.Contains("levelText \"10\"", Screen("prevLevel"));
@@ -116,7 +119,7 @@ public class GameTests
 	{
 		Play("levelSelectionScene", "startGame");
 		var failed = Play(cause, "wait 1");
-		var screen = failed.Split('\n').Last(l => l.StartsWith("screen:"));
+		var screen = LastScreen(failed);
 		Assert.Contains("retryPenal", screen);
 		Assert.Equal(screen, Screen("wait 5"));
 		Assert.Equal(1, Count(failed + Play("wait 1"), "ad: ShowAdsGameOver"));
@@ -140,7 +143,7 @@ public class GameTests
 		Play("levelSelectionScene", "startGame");
 		var finished = Play("enter finish", "enter finish", "wait 5");
 		Assert.Equal(1, Count(finished, "ad: ShowAdsLevelComplete"));
-		Assert.Equal("screen: timeElapsed \"1 : 30\", gcPenal, car1", finished.Split('\n').Last(l => l.StartsWith("screen:")));
+		Assert.Equal("screen: timeElapsed \"1 : 30\", gcPenal, car1", LastScreen(finished));
 		Host.Start();
 		Assert.Contains("levelText \"2\"", Screen("levelSelectionScene", "nextLevel"));
 	}
