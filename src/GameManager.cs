@@ -86,7 +86,7 @@ public class GameManager : MonoBehaviour {
 		// Example: startTime is 130 and 65 seconds have passed, so 65 seconds remain. That gives
 		// remMin 1 and remSec 5, shown as "1 : 5" because seconds are not zero-padded.
 		remMin = Mathf.FloorToInt ((timeLimit + startTime - Time.timeSinceLevelLoad) / 60f); 
-		remSec = Mathf.Round ((timeLimit + startTime - Time.timeSinceLevelLoad) % 60); 
+		remSec = Mathf.Floor ((timeLimit + startTime - Time.timeSinceLevelLoad) % 60); 
 		timeElapsed.text = remMin + " : " + remSec; 
 	}
 

@@ -122,7 +122,7 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
-		public static float Round(float f) => (float)Math.Round(f);
+		public static float Floor(float f) => (float)Math.Floor(f);
 	}
 
 	public static class Screen

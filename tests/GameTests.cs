@@ -131,10 +131,11 @@ public class GameTests
 		Play("levelSelectionScene", "startGame");
 		var paused = Screen("pauseGame", "wait 5");
 		Assert.Contains("pausePenal", paused);
-		Assert.Contains("\"1 : 30\"", paused);
+		Assert.Contains("\"1 : 29\"", paused);
 		var going = Screen("continueGame", "wait 5");
 		Assert.DoesNotContain("pausePenal", going);
 		Assert.Contains("\"1 : 25\"", going);
+		Assert.Contains("\"0 : 59\"", Screen("wait 25.4"));
 	}
 
 	[Fact]
@@ -143,7 +144,7 @@ public class GameTests
 		Play("levelSelectionScene", "startGame");
 		var finished = Play("enter finish", "enter finish", "wait 5");
 		Assert.Equal(1, Count(finished, "ad: ShowAdsLevelComplete"));
-		Assert.Equal("screen: timeElapsed \"1 : 30\", gcPenal, car1", LastScreen(finished));
+		Assert.Equal("screen: timeElapsed \"1 : 29\", gcPenal, car1", LastScreen(finished));
 		Host.Start();
 		Assert.Contains("levelText \"2\"", Screen("levelSelectionScene", "nextLevel"));
 	}
