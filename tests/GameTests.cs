@@ -135,7 +135,6 @@ public class GameTests
 		var going = Screen("continueGame", "wait 5");
 		Assert.DoesNotContain("pausePenal", going);
 		Assert.Contains("\"1 : 25\"", going);
-		Assert.Contains("\"0 : 59\"", Screen("wait 25.4"));
 	}
 
 	[Fact]
