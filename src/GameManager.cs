@@ -192,8 +192,8 @@ public class GameManager : MonoBehaviour {
                 StartCoroutine("ShowLevelCompleteAd");
                 // The unlock only ever raises maxUnlockLevel, so replaying an earlier level never
                 // relocks later ones.
-                int m = PlayerPrefs.GetInt("maxUnlockLevel", 1);
-                if (m < (currentLevelId + 1))
+                int maxUnlockedLevel = PlayerPrefs.GetInt("maxUnlockLevel", 1);
+                if (maxUnlockedLevel < (currentLevelId + 1))
                 {
                     PlayerPrefs.SetInt("maxUnlockLevel", (currentLevelId + 1));
                     PlayerPrefs.Save();
